@@ -22,7 +22,7 @@ namespace bgChange
     }
 
 
-    class Background
+    public class Background
     {
 
         #region Desktop Color
