@@ -120,8 +120,8 @@ namespace bgChange
 
             // Both values are written as strings because Windows reads these desktop settings as
             // REG_SZ.
-            cru.SetValue("TileWallpaper", tOption, RegistryValueKind.String);
-            cru.SetValue("WallpaperStyle", wOption, RegistryValueKind.String);
+            cru.SetValue("TileWallpaper", tOption.ToString(), RegistryValueKind.String);
+            cru.SetValue("WallpaperStyle", wOption.ToString(), RegistryValueKind.String);
 
             cru.Close();
 
