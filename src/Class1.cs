@@ -133,6 +133,7 @@ namespace bgChange
 
             // SPIF_UPDATEINIFILE persists the change so it survives logoff.
             SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, myStr, SPIF_UPDATEINIFILE);
+            Marshal.FreeHGlobal(pvParam);
 
 
         }
