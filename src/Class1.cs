@@ -113,8 +113,7 @@ namespace bgChange
         public void SetBG(string FileName, int tOption, int wOption)
         {
 
-            string myStr = FileName;
-            IntPtr pvParam = Marshal.StringToHGlobalAuto(myStr);
+            IntPtr pvParam = Marshal.StringToHGlobalAuto(FileName);
 
             RegistryKey cru = Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop");
 
@@ -132,7 +131,7 @@ namespace bgChange
             SetSysColors(1, elements, colors);
 
             // SPIF_UPDATEINIFILE persists the change so it survives logoff.
-            SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, myStr, SPIF_UPDATEINIFILE);
+            SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, FileName, SPIF_UPDATEINIFILE);
             Marshal.FreeHGlobal(pvParam);
 
 
