@@ -113,8 +113,6 @@ namespace bgChange
         public void SetBG(string FileName, int tOption, int wOption)
         {
 
-            IntPtr pvParam = Marshal.StringToHGlobalAuto(FileName);
-
             RegistryKey cru = Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop");
 
             // Both values are written as strings because Windows reads these desktop settings as
@@ -132,7 +130,6 @@ namespace bgChange
 
             // SPIF_UPDATEINIFILE persists the change so it survives logoff.
             SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, FileName, SPIF_UPDATEINIFILE);
-            Marshal.FreeHGlobal(pvParam);
 
 
         }
